@@ -21,7 +21,7 @@ namespace VoronoiToolboxNS
 			int index = 0;
 			foreach (var pt in ptList)
 			{
-				points[index] = new PointF((float)ptList.ElementAt(index).X, (float)ptList.ElementAt(index).Y);
+				points[index] = new PointF((float)pt.X, (float)pt.Y);
 				index++;
 			}
 
